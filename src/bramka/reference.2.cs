@@ -88,57 +88,6 @@ namespace EDEKDLL.bramka
 	[DebuggerStepThroughAttribute()]
 	[DesignerCategoryAttribute("code")]
 	[System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "https://bramka.e-deklaracje.mf.gov.pl/xsd")]
-	public class sendDocumentResponse
-	{
-
-		private string refIdField;
-
-		private int statusField;
-
-		private string statusOpisField;
-
-		public string refId
-		{
-			get
-			{
-				return this.refIdField;
-			}
-			set
-			{
-				this.refIdField = value;
-			}
-		}
-
-		public int status
-		{
-			get
-			{
-				return this.statusField;
-			}
-			set
-			{
-				this.statusField = value;
-			}
-		}
-
-		public string statusOpis
-		{
-			get
-			{
-				return this.statusOpisField;
-			}
-			set
-			{
-				this.statusOpisField = value;
-			}
-		}
-	}
-
-	[GeneratedCodeAttribute("System.Xml", "4.0.30319.34230")]
-	[SerializableAttribute()]
-	[DebuggerStepThroughAttribute()]
-	[DesignerCategoryAttribute("code")]
-	[System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "https://bramka.e-deklaracje.mf.gov.pl/xsd")]
 	public class sendUnsignDocument
 	{
 		private byte[] documentField;
