@@ -66,7 +66,7 @@ namespace EDEKDLL
                 if (certificate.PrivateKey == null)
                 {
                     string dll_path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-                    certificate.PrivateKey = EDEKDLL.RSA.FromPem(Encoding.ASCII.GetString(File.ReadAllBytes(dll_path + "\\Certificate-Request.key")), "KEY_PASSWORD_PLACEHOLDER");
+                    certificate = certificate.CopyWithPrivateKey(EDEKDLL.RSA.FromPem(Encoding.ASCII.GetString(File.ReadAllBytes(dll_path + "\\Certificate-Request.key")), "KEY_PASSWORD_PLACEHOLDER"));
                 }
                 //Podpis XMLDSig
 

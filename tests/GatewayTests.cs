@@ -111,6 +111,17 @@ namespace EDEKDLL.Tests
         }
 
         [Fact]
+        public void WyslijDeklaracje_WithoutSerial_CancelledPickerGivesMinusOne()
+        {
+            Thread answer = Host.Answer(false);
+            Host.Sent sent = Host.Send(Declaration, "");
+            answer.Join();
+            Assert.False(sent.Result);
+            Assert.Equal(-1, sent.Status);
+            Assert.Equal("ERROR: Niepoprawny/niewybrany certyfikat.", sent.StatusText);
+        }
+
+        [Fact]
         public void WyslijDeklaracje_ReportsUnknownCertificateMissingServiceAndNoGateway()
         {
             Host.Sent sent = Host.Send(Declaration, "0102030405");

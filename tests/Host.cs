@@ -1,10 +1,13 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Threading;
+using System.Windows.Forms;
 
 namespace EDEKDLL.Tests
 {
@@ -87,6 +90,27 @@ namespace EDEKDLL.Tests
                 process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
             }
+        }
+
+        /// <summary>Answers the next window that opens with its OK (accept) or Cancel button.</summary>
+        public static Thread Answer(bool accept)
+        {
+            Thread thread = new Thread(() =>
+            {
+                for (int i = 0; i < 300; i++)
+                {
+                    Thread.Sleep(100);
+                    Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible);
+                    if (form != null)
+                    {
+                        form.Invoke(new Action(() => (accept ? form.AcceptButton : form.CancelButton).PerformClick()));
+                        return;
+                    }
+                }
+            });
+            thread.IsBackground = true;
+            thread.Start();
+            return thread;
         }
 
         public static int FreePort()
