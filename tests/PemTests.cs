@@ -26,18 +26,13 @@ namespace EDEKDLL.Tests
         }
 
         [Fact]
-        public void FromPem_RejectsWrongPasswordForeignTextAndOtherCiphers()
+        public void FromPem_RefusesWrongPasswordForeignTextOtherCiphersAndPlainKeys()
         {
             Assert.ThrowsAny<CryptographicException>(() => RSA.FromPem(File.ReadAllText(Data("issued.key")), "wrong password"));
             Assert.Throws<ArgumentException>(() => RSA.FromPem("not a key", KeyPassword));
             Assert.Throws<NotSupportedException>(() => RSA.FromPem(File.ReadAllText(Data("aes.key")), "test"));
-        }
-
-        [Fact]
-        public void FromPem_GivesNullForKeyWithoutProcType()
-        {
-            string plain = "-----BEGIN RSA PRIVATE KEY-----\nMIIBOgIBAAJBAK==\n-----END RSA PRIVATE KEY-----\n";
-            Assert.Null(RSA.FromPem(plain, KeyPassword));
+            // without Proc-Type: 4,ENCRYPTED nothing is decoded
+            Assert.Null(RSA.FromPem("-----BEGIN RSA PRIVATE KEY-----\nMIIBOgIBAAJBAK==\n-----END RSA PRIVATE KEY-----\n", KeyPassword));
         }
     }
 }

@@ -132,7 +132,7 @@ namespace Gateway
                 signedXml.LoadXml(signature);
                 return signedXml.CheckSignature() ? 200 : 403;
             }
-            catch (CryptographicException)
+            catch (Exception)
             {
                 return 403;
             }
