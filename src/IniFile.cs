@@ -18,6 +18,7 @@ namespace EDEKDLL
             foreach (string rawLine in File.ReadAllLines(path))
             {
                 string line = rawLine.Trim();
+                int pos = line.IndexOf('=');
                 if (line.StartsWith("[") && line.EndsWith("]"))
                 {
                     string name = line.Substring(1, line.Length - 2).Trim();
@@ -27,9 +28,8 @@ namespace EDEKDLL
                         sections.Add(name, section);
                     }
                 }
-                else if (section != null && line.IndexOf('=') > 0)
+                else if (section != null && pos > 0)
                 {
-                    int pos = line.IndexOf('=');
                     section[line.Substring(0, pos).Trim()] = line.Substring(pos + 1).Trim();
                 }
             }

@@ -23,7 +23,7 @@ namespace EDEKDLL.Tests
 
         public static Sent Send(string declaration, string serial)
         {
-            IntPtr[] buffers = new IntPtr[13];
+            IntPtr[] buffers = new IntPtr[9];
             for (int i = 0; i < buffers.Length; i++)
             {
                 buffers[i] = Marshal.AllocHGlobal(1 << 16);

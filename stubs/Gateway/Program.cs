@@ -76,9 +76,10 @@ namespace Gateway
             if (operation == "requestUPO")
             {
                 Received document;
-                int status = received.TryGetValue((string)request.Element(Xsd + "refId") ?? "", out document) ? document.Status : 300;
+                string refId = (string)request.Element(Xsd + "refId") ?? "";
+                int status = received.TryGetValue(refId, out document) ? document.Status : 300;
                 if (status == 200)
-                    answer.Add(new XElement(Xsd + "upo", Upo((string)request.Element(Xsd + "refId"), document)));
+                    answer.Add(new XElement(Xsd + "upo", Upo(refId, document)));
                 answer.Add(new XElement(Xsd + "status", status), new XElement(Xsd + "statusOpis", statusTexts[status]));
             }
             else if (operation == "sendDocument" || operation == "sendDocumentWithAttachment" || operation == "sendUnsignDocument")

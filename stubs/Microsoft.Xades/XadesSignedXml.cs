@@ -31,7 +31,7 @@ namespace Microsoft.Xades
                 xadesDocument.PreserveWhitespace = true;
                 XmlElement signature = xadesDocument.CreateElement("Signature", XmlDsigNamespaceUrl);
                 xadesDocument.AppendChild(signature);
-                XmlElement obj = Add(signature, XmlDsigNamespaceUrl, "Object", null);
+                XmlElement obj = Add(signature, XmlDsigNamespaceUrl, "Object");
                 WriteQualifyingProperties(obj, xadesObject.QualifyingProperties);
 
                 DataObject dataObject = new DataObject();
@@ -56,65 +56,66 @@ namespace Microsoft.Xades
 
         private static void WriteQualifyingProperties(XmlElement parent, QualifyingProperties properties)
         {
-            XmlElement qualifying = Add(parent, XadesNamespaceUri, "QualifyingProperties", null);
+            XmlElement qualifying = Add(parent, XadesNamespaceUri, "QualifyingProperties");
             SetAttribute(qualifying, "Id", properties.Id);
             SetAttribute(qualifying, "Target", properties.Target);
 
-            XmlElement signedProperties = Add(qualifying, XadesNamespaceUri, "SignedProperties", null);
+            XmlElement signedProperties = Add(qualifying, XadesNamespaceUri, "SignedProperties");
             SetAttribute(signedProperties, "Id", properties.SignedProperties.Id);
 
             SignedSignatureProperties signatureProperties = properties.SignedProperties.SignedSignatureProperties;
-            XmlElement signatureElement = Add(signedProperties, XadesNamespaceUri, "SignedSignatureProperties", null);
+            XmlElement signatureElement = Add(signedProperties, XadesNamespaceUri, "SignedSignatureProperties");
             Add(signatureElement, XadesNamespaceUri, "SigningTime",
                 signatureProperties.SigningTime.ToString("yyyy-MM-dd'T'HH:mm:ssK", CultureInfo.InvariantCulture));
             if (signatureProperties.SigningCertificate.CertCollection.Count > 0)
             {
-                XmlElement signingCertificate = Add(signatureElement, XadesNamespaceUri, "SigningCertificate", null);
+                XmlElement signingCertificate = Add(signatureElement, XadesNamespaceUri, "SigningCertificate");
                 foreach (Cert cert in signatureProperties.SigningCertificate.CertCollection)
                 {
-                    XmlElement certElement = Add(signingCertificate, XadesNamespaceUri, "Cert", null);
-                    XmlElement digest = Add(certElement, XadesNamespaceUri, "CertDigest", null);
-                    XmlElement digestMethod = Add(digest, XmlDsigNamespaceUrl, "DigestMethod", null);
+                    XmlElement certElement = Add(signingCertificate, XadesNamespaceUri, "Cert");
+                    XmlElement digest = Add(certElement, XadesNamespaceUri, "CertDigest");
+                    XmlElement digestMethod = Add(digest, XmlDsigNamespaceUrl, "DigestMethod");
                     SetAttribute(digestMethod, "Algorithm", cert.CertDigest.DigestMethod.Algorithm);
-                    if (cert.CertDigest.DigestValue != null)
-                        Add(digest, XmlDsigNamespaceUrl, "DigestValue", Convert.ToBase64String(cert.CertDigest.DigestValue));
-                    XmlElement issuerSerial = Add(certElement, XadesNamespaceUri, "IssuerSerial", null);
-                    if (cert.IssuerSerial.X509IssuerName != null)
-                        Add(issuerSerial, XmlDsigNamespaceUrl, "X509IssuerName", cert.IssuerSerial.X509IssuerName);
-                    if (cert.IssuerSerial.X509SerialNumber != null)
-                        Add(issuerSerial, XmlDsigNamespaceUrl, "X509SerialNumber", cert.IssuerSerial.X509SerialNumber);
+                    Add(digest, XmlDsigNamespaceUrl, "DigestValue",
+                        cert.CertDigest.DigestValue == null ? null : Convert.ToBase64String(cert.CertDigest.DigestValue));
+                    XmlElement issuerSerial = Add(certElement, XadesNamespaceUri, "IssuerSerial");
+                    Add(issuerSerial, XmlDsigNamespaceUrl, "X509IssuerName", cert.IssuerSerial.X509IssuerName);
+                    Add(issuerSerial, XmlDsigNamespaceUrl, "X509SerialNumber", cert.IssuerSerial.X509SerialNumber);
                 }
             }
             if (signatureProperties.SignaturePolicyIdentifier.SignaturePolicyImplied)
             {
-                XmlElement policy = Add(signatureElement, XadesNamespaceUri, "SignaturePolicyIdentifier", null);
-                Add(policy, XadesNamespaceUri, "SignaturePolicyImplied", null);
+                XmlElement policy = Add(signatureElement, XadesNamespaceUri, "SignaturePolicyIdentifier");
+                Add(policy, XadesNamespaceUri, "SignaturePolicyImplied");
             }
 
             SignedDataObjectProperties dataObjectProperties = properties.SignedProperties.SignedDataObjectProperties;
             if (dataObjectProperties.DataObjectFormatCollection.Count > 0)
             {
-                XmlElement dataElement = Add(signedProperties, XadesNamespaceUri, "SignedDataObjectProperties", null);
+                XmlElement dataElement = Add(signedProperties, XadesNamespaceUri, "SignedDataObjectProperties");
                 foreach (DataObjectFormat format in dataObjectProperties.DataObjectFormatCollection)
                 {
-                    XmlElement formatElement = Add(dataElement, XadesNamespaceUri, "DataObjectFormat", null);
+                    XmlElement formatElement = Add(dataElement, XadesNamespaceUri, "DataObjectFormat");
                     SetAttribute(formatElement, "ObjectReference", format.ObjectReferenceAttribute);
-                    if (format.MimeType != null)
-                        Add(formatElement, XadesNamespaceUri, "MimeType", format.MimeType);
-                    if (format.Encoding != null)
-                        Add(formatElement, XadesNamespaceUri, "Encoding", format.Encoding);
+                    Add(formatElement, XadesNamespaceUri, "MimeType", format.MimeType);
+                    Add(formatElement, XadesNamespaceUri, "Encoding", format.Encoding);
                 }
             }
         }
 
-        private static XmlElement Add(XmlElement parent, string namespaceUri, string name, string text)
+        private static XmlElement Add(XmlElement parent, string namespaceUri, string name)
         {
             string prefix = namespaceUri == XadesNamespaceUri ? "xades" : "";
             XmlElement element = parent.OwnerDocument.CreateElement(prefix, name, namespaceUri);
-            if (text != null)
-                element.InnerText = text;
             parent.AppendChild(element);
             return element;
+        }
+
+        /// <summary>Adds an element holding the text, or nothing where the value was not set.</summary>
+        private static void Add(XmlElement parent, string namespaceUri, string name, string text)
+        {
+            if (text != null)
+                Add(parent, namespaceUri, name).InnerText = text;
         }
 
         private static void SetAttribute(XmlElement element, string name, string value)
