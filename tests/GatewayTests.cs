@@ -8,6 +8,7 @@ using System.Security.Cryptography.Xml;
 using System.Text;
 using System.Threading;
 using System.Xml;
+using EDEKDLL.bramka;
 using Xunit;
 
 namespace EDEKDLL.Tests
@@ -108,6 +109,25 @@ namespace EDEKDLL.Tests
             Assert.Equal(300, Host.GetUpo("0123456789abcdef0123456789abcdef", out text, out upo));
             Assert.Equal("Brak dokumentu", text);
             Assert.Equal("", upo);
+        }
+
+        [Fact]
+        public void GateService_SendsUnsignedAndWithAttachment_RequestUPOGivesReceiptOfBytesSent()
+        {
+            GateService gate = new GateService(true);
+            byte[] document = Encoding.UTF8.GetBytes(Declaration);
+            sendUnsignDocumentResponse unsigned = gate.sendUnsignDocument(new sendUnsignDocument { document = document });
+            sendDocumentWithAttachmentResponse attached = gate.sendDocumentWithAttachment(
+                new sendDocumentWithAttachment { document = document, attachment = Encoding.UTF8.GetBytes("załącznik") });
+            Assert.Equal(301, unsigned.status);
+            Assert.Equal(301, attached.status);
+            Assert.Matches("^[0-9a-f]{32}$", unsigned.refId);
+            Assert.Matches("^[0-9a-f]{32}$", attached.refId);
+            Assert.NotEqual(unsigned.refId, attached.refId);
+
+            requestUPOResponse upo = gate.requestUPO(new requestUPO { refId = unsigned.refId });
+            Assert.Equal(200, upo.status);
+            Assert.Contains(">" + Convert.ToBase64String(SHA1.Create().ComputeHash(document)) + "<", upo.upo);
         }
 
         [Fact]
