@@ -92,10 +92,12 @@ namespace EDEKDLL
                     {
                         byte[] mBArray = System.Text.Encoding.UTF8.GetBytes(signedDoc.OuterXml);
 
-                        for (int i = 0; i < mBArray.Length; i++)
-                            Marshal.WriteByte(deklaracjaPodpisana, i, mBArray[i]);
+                        if (deklaracjaPodpisana != IntPtr.Zero)
+                            for (int i = 0; i < mBArray.Length; i++)
+                                Marshal.WriteByte(deklaracjaPodpisana, i, mBArray[i]);
 
-                        Marshal.WriteInt32(deklaracjaPodpisanaLen, mBArray.Length);
+                        if (deklaracjaPodpisanaLen != IntPtr.Zero)
+                            Marshal.WriteInt32(deklaracjaPodpisanaLen, mBArray.Length);
                         response = SendDocument(signedDoc, new GateService(UseTestGate()));
                         if ( response != null )
                         {
@@ -120,6 +122,11 @@ namespace EDEKDLL
                         {
                             retStatusOpis = "ERROR: Usługa nie jest dostępna.";
                             retStatus = -3;
+                        }
+                        else
+                        {
+                            retStatusOpis = "ERROR: " + wex.Message;
+                            retStatus = -2;
                         }
                     }
                     else

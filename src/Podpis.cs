@@ -24,8 +24,8 @@ namespace EDEKDLL
     {
         /// <summary>
         /// src is passed to XmlDocument.Load, so it is a path or URI of the document, not its text.
-        /// When the user selects nothing, none of the signing steps run and the untouched
-        /// XadesSignedXml is serialized.
+        /// When the user selects nothing, none of the signing steps run and an empty string is
+        /// returned.
         /// </summary>
         public string Podpisz(string src)
         {
@@ -137,7 +137,7 @@ namespace EDEKDLL
                 xadesSignedXml.ComputeSignature();
             }
 
-            return xadesSignedXml.GetXml().OuterXml;
+            return certificate != null ? xadesSignedXml.GetXml().OuterXml : string.Empty;
         }
     }
 }

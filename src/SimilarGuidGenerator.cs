@@ -49,7 +49,7 @@ namespace EDEKDLL
         {
             get
             {
-                return Int16.Parse(p2b3Guid);
+                return Convert.ToInt16(p2b3Guid, 16);
             }
         }
         public Guid NewGuid()

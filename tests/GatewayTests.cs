@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
@@ -106,6 +107,17 @@ namespace EDEKDLL.Tests
             Assert.Contains(sent.RefId, upo);
 
             Assert.NotEqual(sent.RefId, Host.Send(Declaration, fixture.Serial).RefId);
+            // without the optional buffers for the signed document it is sent all the same; if it
+            // failed first, the message box it shows is closed
+            using (CancellationTokenSource sending = new CancellationTokenSource())
+            {
+                Thread answer = Host.Answer(true, sending.Token);
+                Host.Sent unwritten = Host.Send(Declaration, fixture.Serial, false);
+                sending.Cancel();
+                answer.Join();
+                Assert.Equal(301, unwritten.Status);
+                Assert.Equal("", unwritten.Signed);
+            }
             Assert.Equal(300, Host.GetUpo("0123456789abcdef0123456789abcdef", out text, out upo));
             Assert.Equal("Brak dokumentu", text);
             Assert.Equal("", upo);
@@ -128,6 +140,8 @@ namespace EDEKDLL.Tests
             requestUPOResponse upo = gate.requestUPO(new requestUPO { refId = unsigned.refId });
             Assert.Equal(200, upo.status);
             Assert.Contains(">" + Convert.ToBase64String(SHA1.Create().ComputeHash(document)) + "<", upo.upo);
+            // with no arguments it is the production gateway's client, as with new GateService(false)
+            Assert.Equal(Properties.Settings.Default.EDEK_bramka_glowna_GateService, new GateService().Url);
         }
 
         [Fact]
@@ -142,7 +156,7 @@ namespace EDEKDLL.Tests
         }
 
         [Fact]
-        public void WyslijDeklaracje_ReportsUnknownCertificateMissingServiceAndNoGateway()
+        public void WyslijDeklaracje_ReportsUnknownCertificateMissingServiceServerErrorAndNoGateway()
         {
             Host.Sent sent = Host.Send(Declaration, "0102030405");
             Assert.False(sent.Result);
@@ -155,6 +169,24 @@ namespace EDEKDLL.Tests
                 Assert.False(sent.Result);
                 Assert.Equal(-3, sent.Status);
                 Assert.Equal("ERROR: Usługa nie jest dostępna.", sent.StatusText);
+
+                using (HttpListener server = new HttpListener())
+                {
+                    string url = "http://localhost:" + Host.FreePort() + "/uslugi/dokumenty/";
+                    server.Prefixes.Add(url);
+                    server.Start();
+                    server.BeginGetContext(request =>
+                    {
+                        HttpListenerResponse response = server.EndGetContext(request).Response;
+                        response.StatusCode = 503;
+                        response.Close();
+                    }, null);
+                    fixture.UseTestGate(url);
+                    sent = Host.Send(Declaration, fixture.Serial);
+                }
+                Assert.False(sent.Result);
+                Assert.Equal(-2, sent.Status);
+                Assert.StartsWith("ERROR: The request failed with HTTP status", sent.StatusText);
 
                 fixture.UseTestGate("http://localhost:" + Host.FreePort() + "/uslugi/dokumenty/");
                 sent = Host.Send(Declaration, fixture.Serial);

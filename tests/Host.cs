@@ -21,7 +21,8 @@ namespace EDEKDLL.Tests
             public string StatusText, RefId, Serial, Signed;
         }
 
-        public static Sent Send(string declaration, string serial)
+        /// <summary>With signedBuffers false, passes null for the optional signed-document buffers.</summary>
+        public static Sent Send(string declaration, string serial, bool signedBuffers = true)
         {
             IntPtr[] buffers = new IntPtr[9];
             for (int i = 0; i < buffers.Length; i++)
@@ -34,7 +35,7 @@ namespace EDEKDLL.Tests
             {
                 Sent sent = new Sent();
                 sent.Result = EDEK.WyslijDeklaracje(document, certificate, buffers[0], buffers[1], buffers[2], buffers[3], buffers[4],
-                    buffers[5], buffers[6], buffers[7], buffers[8]);
+                    signedBuffers ? buffers[5] : IntPtr.Zero, signedBuffers ? buffers[6] : IntPtr.Zero, buffers[7], buffers[8]);
                 sent.RefId = Read(buffers[0], buffers[1]);
                 sent.Status = Marshal.ReadInt32(buffers[2]);
                 sent.StatusText = Read(buffers[3], buffers[4]);
@@ -92,12 +93,12 @@ namespace EDEKDLL.Tests
             }
         }
 
-        /// <summary>Answers the next window that opens with its OK (accept) or Cancel button.</summary>
-        public static Thread Answer(bool accept)
+        /// <summary>Answers the next window that opens (until stop) with its OK (accept) or Cancel button.</summary>
+        public static Thread Answer(bool accept, CancellationToken stop = default(CancellationToken))
         {
             Thread thread = new Thread(() =>
             {
-                for (int i = 0; i < 300; i++)
+                for (int i = 0; i < 300 && !stop.IsCancellationRequested; i++)
                 {
                     Thread.Sleep(100);
                     Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible);

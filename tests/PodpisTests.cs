@@ -10,7 +10,7 @@ namespace EDEKDLL.Tests
     public class PodpisTests
     {
         [Fact]
-        public void Podpisz_SignsFileWithKeyFromCertificateRequestKey()
+        public void Podpisz_SignsFileWithKeyFromCertificateRequestKey_GivesEmptyTextWhenCancelled()
         {
             // the certificate, issued by example-issuer, goes into CurrentUser/CA without its key
             Host.Certmgr("-add -c CA issued.cer");
@@ -31,12 +31,25 @@ namespace EDEKDLL.Tests
                 Assert.Single(ids.Select(id => id.Substring(0, id.LastIndexOf('-'))).Distinct());
                 XmlElement dataObject = (XmlElement)signed.DocumentElement.SelectSingleNode("*[local-name()='Object'][starts-with(@Id, 'ID-')]");
                 Assert.Equal("Deklaracja", dataObject.FirstChild.LocalName);
+
+                answer = Host.Answer(false);
+                Assert.Equal("", new Podpis().Podpisz(file));
+                answer.Join();
             }
             finally
             {
                 File.Delete(keyFile);
                 File.Delete(file);
             }
+        }
+
+        [Fact]
+        public void SimilarGuidGenerator_P2b3GuidIsFourthGroupAsHexNumber()
+        {
+            SimilarGuidGenerator generator = new SimilarGuidGenerator();
+            Assert.Equal(0, generator.P2b3Guid);
+            string fourthGroup = generator.NewGuid().ToString().Split('-')[3];
+            Assert.Equal(fourthGroup, generator.P2b3Guid.ToString("x4"));
         }
     }
 }

@@ -72,7 +72,7 @@ namespace EDEKDLL.bramka {
         
         /// <remarks/>
         public GateService() {
-            this.Url = global::EDEKDLL.Properties.Settings.Default.EDEK_bramka_GateService;
+            this.Url = global::EDEKDLL.Properties.Settings.Default.EDEK_bramka_glowna_GateService;
             if ((this.IsLocalFileSystemWebService(this.Url) == true)) {
                 this.UseDefaultCredentials = true;
                 this.useDefaultCredentialsSetExplicitly = false;
