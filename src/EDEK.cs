@@ -74,7 +74,7 @@ namespace EDEKDLL
             string retRefID = string.Empty;
             int retStatus = 0;
             string retStatusOpis = string.Empty;
-            if (Marshal.PtrToStringAnsi(certyfikatNumer) != string.Empty && Marshal.PtrToStringAnsi(certyfikatNumer) != "")
+            if (Marshal.PtrToStringAnsi(certyfikatNumer) != string.Empty)
             {
                certserial = Marshal.PtrToStringAnsi(certyfikatNumer);
             }
@@ -352,7 +352,7 @@ namespace EDEKDLL
 
             if (helper.IsEmpty(serial))
             {
-                X509Certificate2Collection retVal = (X509Certificate2Collection)store.Certificates.Find(
+                X509Certificate2Collection retVal = store.Certificates.Find(
                     X509FindType.FindByTimeValid, DateTime.Now, false);
                 X509Certificate2Collection scollection = X509Certificate2UI.SelectFromCollection(
                     retVal, "Wybór certyfikatu", "Wybierz certyfikat zgodny z kartą którą posiadasz oraz poprawną datą ważności", X509SelectionFlag.SingleSelection);
@@ -364,7 +364,7 @@ namespace EDEKDLL
             }
             else
             {
-                X509Certificate2Collection col = (X509Certificate2Collection)store.Certificates.Find(X509FindType.FindBySerialNumber, serial, false);
+                X509Certificate2Collection col = store.Certificates.Find(X509FindType.FindBySerialNumber, serial, false);
                 return col.Count > 0 ? col[0] : null;
             }
         }
@@ -392,7 +392,7 @@ namespace EDEKDLL
             xadesObject.QualifyingProperties.SignedProperties.Id = "Dok-qp-sp-0";
 
             // czas podpisu ustawiamy na czas lokalny
-            xadesObject.QualifyingProperties.SignedProperties.SignedSignatureProperties.SigningTime = new DateTime(DateTime.Now.Ticks, DateTimeKind.Local); ;
+            xadesObject.QualifyingProperties.SignedProperties.SignedSignatureProperties.SigningTime = DateTime.Now;
 
 
             // klucz prywatny certyfikatu użyty do podpisu
