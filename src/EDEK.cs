@@ -90,14 +90,14 @@ namespace EDEKDLL
                     signedDoc = SignDoc(getDocument(sourceString), cert);
                     if (signedDoc != null)
                     {
-                        byte[] mBArray = System.Text.Encoding.UTF8.GetBytes(signedDoc.OuterXml);
+                        byte[] signedDocBytes = System.Text.Encoding.UTF8.GetBytes(signedDoc.OuterXml);
 
                         if (deklaracjaPodpisana != IntPtr.Zero)
-                            for (int i = 0; i < mBArray.Length; i++)
-                                Marshal.WriteByte(deklaracjaPodpisana, i, mBArray[i]);
+                            for (int i = 0; i < signedDocBytes.Length; i++)
+                                Marshal.WriteByte(deklaracjaPodpisana, i, signedDocBytes[i]);
 
                         if (deklaracjaPodpisanaLen != IntPtr.Zero)
-                            Marshal.WriteInt32(deklaracjaPodpisanaLen, mBArray.Length);
+                            Marshal.WriteInt32(deklaracjaPodpisanaLen, signedDocBytes.Length);
                         response = SendDocument(signedDoc, new GateService(UseTestGate()));
                         if ( response != null )
                         {
@@ -150,17 +150,17 @@ namespace EDEKDLL
             }
 
             Marshal.WriteInt32(status, retStatus);
-            byte[] mBArray2 = System.Text.Encoding.Convert(Encoding.UTF8, Encoding.Default, Encoding.UTF8.GetBytes(retStatusOpis));
-            for (int i = 0; i < mBArray2.Length; i++)
-                Marshal.WriteByte(statusOpis, i, mBArray2[i]);
+            byte[] statusOpisBytes = System.Text.Encoding.Convert(Encoding.UTF8, Encoding.Default, Encoding.UTF8.GetBytes(retStatusOpis));
+            for (int i = 0; i < statusOpisBytes.Length; i++)
+                Marshal.WriteByte(statusOpis, i, statusOpisBytes[i]);
 
-            Marshal.WriteInt32(statusOpisLen, mBArray2.Length);
+            Marshal.WriteInt32(statusOpisLen, statusOpisBytes.Length);
 
-            byte[] bArray = System.Text.Encoding.Default.GetBytes(retRefID);
-            for (int i = 0; i < bArray.Length; i++)
-                Marshal.WriteByte(refId, i, bArray[i]);
+            byte[] refIdBytes = System.Text.Encoding.Default.GetBytes(retRefID);
+            for (int i = 0; i < refIdBytes.Length; i++)
+                Marshal.WriteByte(refId, i, refIdBytes[i]);
 
-            Marshal.WriteInt32(refIdLen, bArray.Length);
+            Marshal.WriteInt32(refIdLen, refIdBytes.Length);
             GC.Collect();
             GC.WaitForPendingFinalizers();
             return (retStatus > 0);
@@ -197,11 +197,11 @@ namespace EDEKDLL
                 {
                     try
                     {
-                        byte[] mBArray = System.Text.Encoding.Convert(Encoding.UTF8, Encoding.Default, Encoding.UTF8.GetBytes(response.statusOpis));
-                        for (int i = 0; i < mBArray.Length; i++)
-                            Marshal.WriteByte(statusOpis, i, mBArray[i]);
+                        byte[] statusOpisBytes = System.Text.Encoding.Convert(Encoding.UTF8, Encoding.Default, Encoding.UTF8.GetBytes(response.statusOpis));
+                        for (int i = 0; i < statusOpisBytes.Length; i++)
+                            Marshal.WriteByte(statusOpis, i, statusOpisBytes[i]);
 
-                        Marshal.WriteInt32(statusOpisLen, mBArray.Length);
+                        Marshal.WriteInt32(statusOpisLen, statusOpisBytes.Length);
                     }
                     catch
                     {
@@ -216,11 +216,11 @@ namespace EDEKDLL
                 {
                     try
                     {
-                        byte[] mBArray = System.Text.Encoding.UTF8.GetBytes(response.upo);
-                        for (int i = 0; i < mBArray.Length; i++)
-                            Marshal.WriteByte(upo, i, mBArray[i]);
+                        byte[] upoBytes = System.Text.Encoding.UTF8.GetBytes(response.upo);
+                        for (int i = 0; i < upoBytes.Length; i++)
+                            Marshal.WriteByte(upo, i, upoBytes[i]);
 
-                        Marshal.WriteInt32(upoLen, mBArray.Length);
+                        Marshal.WriteInt32(upoLen, upoBytes.Length);
                     }
                     catch
                     {
@@ -239,13 +239,13 @@ namespace EDEKDLL
                 System.Windows.Forms.MessageBox.Show("BŁAD W DLL(C#): " + ex.Message + " ");
 
                 string error = "WYSTAPIL BLAD: " + ex.GetType() + " " + ex.Message;
-                byte[] mBArray = System.Text.Encoding.Convert(Encoding.UTF8, Encoding.Default, Encoding.UTF8.GetBytes(error));
-                for (int i = 0; i < mBArray.Length; i++)
+                byte[] errorBytes = System.Text.Encoding.Convert(Encoding.UTF8, Encoding.Default, Encoding.UTF8.GetBytes(error));
+                for (int i = 0; i < errorBytes.Length; i++)
                 {
-                    System.Runtime.InteropServices.Marshal.WriteByte(statusOpis, i, mBArray[i]);
+                    System.Runtime.InteropServices.Marshal.WriteByte(statusOpis, i, errorBytes[i]);
                 }
 
-                System.Runtime.InteropServices.Marshal.WriteInt32(statusOpisLen, mBArray.Length);
+                System.Runtime.InteropServices.Marshal.WriteInt32(statusOpisLen, errorBytes.Length);
                 Marshal.WriteInt32(upoLen, 0);
 
                 Marshal.WriteInt32(status, 304);
@@ -352,10 +352,10 @@ namespace EDEKDLL
 
             if (helper.IsEmpty(serial))
             {
-                X509Certificate2Collection retVal = store.Certificates.Find(
+                X509Certificate2Collection validCertificates = store.Certificates.Find(
                     X509FindType.FindByTimeValid, DateTime.Now, false);
                 X509Certificate2Collection scollection = X509Certificate2UI.SelectFromCollection(
-                    retVal, "Wybór certyfikatu", "Wybierz certyfikat zgodny z kartą którą posiadasz oraz poprawną datą ważności", X509SelectionFlag.SingleSelection);
+                    validCertificates, "Wybór certyfikatu", "Wybierz certyfikat zgodny z kartą którą posiadasz oraz poprawną datą ważności", X509SelectionFlag.SingleSelection);
 
                 if (scollection.Count > 0)
                     certResult = scollection[0];
@@ -440,11 +440,11 @@ namespace EDEKDLL
 
             // odwołanie do podpisywanego obiektu
             // URI jest kluczowe - wskazuje na ID obiektu, który chcemy podpisać
-            Reference xadesObjectReference = new Reference();
-            xadesObjectReference.Id = "Dok-Ref-0";
-            xadesObjectReference.Uri = "#Dokument";  // URI - id obiektu DataObject
+            Reference documentReference = new Reference();
+            documentReference.Id = "Dok-Ref-0";
+            documentReference.Uri = "#Dokument";  // URI - id obiektu DataObject
 
-            signedXml.AddReference(xadesObjectReference);
+            signedXml.AddReference(documentReference);
 
             // Łączy podpisywany dokument z podpisującym certyfikatem.
             signedXml.ComputeSignature();

@@ -364,7 +364,7 @@ namespace EDEKDLL
 
                     // create RSA keypair
                     var rsaCryptoServiceProvider = new RSACryptoServiceProvider();
-                    var CspParameters = new RSAParameters
+                    var rsaParameters = new RSAParameters
                     {
                         Modulus = MODULUS,
                         Exponent = E,
@@ -377,7 +377,7 @@ namespace EDEKDLL
                     };
                     // Any exception while reading or importing is logged, and the method then
                     // returns null.
-                    rsaCryptoServiceProvider.ImportParameters(CspParameters);
+                    rsaCryptoServiceProvider.ImportParameters(rsaParameters);
                     return rsaCryptoServiceProvider;
                 }
                 catch (Exception ex)
@@ -435,7 +435,7 @@ namespace EDEKDLL
                 {
                     using (CryptoStream cryptoStream = new CryptoStream(
                         memStream,
-                        tdes.CreateDecryptor(), //Create the decryptor using the koKey and oIV values
+                        tdes.CreateDecryptor(), //Create the decryptor using the desKey and iv values
                         CryptoStreamMode.Write))
                     {
                         cryptoStream.Write(body, 0, body.Length);
