@@ -53,8 +53,7 @@ namespace EDEKDLL
 
         public static string Substitute(this string format, params object[] args)
         {
-            string s = string.Empty;
-            if (string.IsNullOrEmpty(format)) return s;
+            if (string.IsNullOrEmpty(format)) return string.Empty;
             if (args.Length == 0) return format;
             try
             {
