@@ -79,9 +79,6 @@ namespace EDEKDLL
                 // ID string set above.
                 qualifyingProperties.Target = "ID-" + SignatureGuid.ToString();
 
-                System.DateTime adjustedDate = qualifyingProperties.SignedProperties.SignedSignatureProperties.SigningTime;
-                adjustedDate.Add(DateTime.Now.TimeOfDay);
-
                 qualifyingProperties.SignedProperties.Id = "ID-" + SignedPropertiesGuid.ToString();
 
                 Cert cert = new Cert();
