@@ -115,19 +115,11 @@ namespace EDEKDLL
                 }
                 catch (WebException wex)
                 {
-                    if (wex.Status == WebExceptionStatus.ProtocolError && wex.Response != null)
+                    if (wex.Status == WebExceptionStatus.ProtocolError && wex.Response != null
+                        && ((HttpWebResponse)wex.Response).StatusCode == HttpStatusCode.NotFound)
                     {
-                        HttpWebResponse resp = (HttpWebResponse)wex.Response;
-                        if (resp.StatusCode == HttpStatusCode.NotFound)
-                        {
-                            retStatusOpis = "ERROR: Usługa nie jest dostępna.";
-                            retStatus = -3;
-                        }
-                        else
-                        {
-                            retStatusOpis = "ERROR: " + wex.Message;
-                            retStatus = -2;
-                        }
+                        retStatusOpis = "ERROR: Usługa nie jest dostępna.";
+                        retStatus = -3;
                     }
                     else
                     {
